@@ -1,7 +1,6 @@
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
-using Avalonia.Data.Core.Plugins;
 using Avalonia.Markup.Xaml;
 using DYMOScale.ViewModels;
 using DYMOScale.Views;
@@ -24,9 +23,6 @@ namespace DYMOScale
         /// </summary>
         public override void OnFrameworkInitializationCompleted()
         {
-            // remove the default validator
-            BindingPlugins.DataValidators.RemoveAt(0);
-
             // Only a classic desktop lifetime gets MainWindow; MainWindow is created without a
             // data context here, while the single-view path always gets a fresh MainViewModel.
             if (ApplicationLifetime is IClassicDesktopStyleApplicationLifetime desktop)

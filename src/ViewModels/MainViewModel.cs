@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using Avalonia.Input.Platform;
 using Avalonia.Threading;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -9,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace DYMOScale.ViewModels;
 
-public class MainViewModel : ViewModelBase
+public partial class MainViewModel : ViewModelBase
 {
     private ScaleDevice? _device;
     private ScaleResult? _lastResult;
@@ -86,7 +87,7 @@ public class MainViewModel : ViewModelBase
         catch (InvalidOperationException ex)
         {
             await MessageBoxManager
-                .GetMessageBoxStandard("DYMO Scale", ex.Message, ButtonEnum.Ok, Icon.None, WindowStartupLocation.CenterScreen)
+                .GetMessageBoxStandard("DYMO Scale", ex.Message, ButtonEnum.Ok, Icon.None, windowStartupLocation: WindowStartupLocation.CenterScreen)
                 .ShowAsync();
 
             // After a failure the device is looked up again, so the next attempt does not reuse
@@ -96,7 +97,7 @@ public class MainViewModel : ViewModelBase
         catch (Exception)
         {
             await MessageBoxManager
-                .GetMessageBoxStandard("DYMO Scale", "Error communicating with the device.", ButtonEnum.Ok, Icon.None, WindowStartupLocation.CenterScreen)
+                .GetMessageBoxStandard("DYMO Scale", "Error communicating with the device.", ButtonEnum.Ok, Icon.None, windowStartupLocation: WindowStartupLocation.CenterScreen)
                 .ShowAsync();
 
             GetDevice(true);

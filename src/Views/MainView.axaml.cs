@@ -14,6 +14,6 @@ public partial class MainView : UserControl
     /// </summary>
     private void OnContinuousUnchecked(object? sender, RoutedEventArgs e)
     {
-        (DataContext as MainViewModel)?.StopReading();
+        if ((sender as CheckBox)?.IsChecked == false) { (DataContext as MainViewModel)?.StopReading(); }
     }
 }
