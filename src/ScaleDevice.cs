@@ -223,13 +223,18 @@ namespace DYMOScale
             GC.SuppressFinalize(this);
         }
         /// <summary>
-        /// Only sets the flag; it neither stops the polling loop nor releases the token source.
+        /// Stops any polling loop and releases its token source.
         /// </summary>
         protected virtual void Dispose(bool dispose)
         {
             // don't run
             if (_disposed) { return; }
 
+            if (dispose)
+            {
+                Stop();
+                _cancel?.Dispose();
+            }
             _disposed = true;
         }
     }

@@ -145,9 +145,9 @@ namespace DYMOScale
             {
                 case MeasureUnit.Gram:
                     {
-                        // The check uses the raw weight, not the scaled one; e.g. raw 1500 with
-                        // scaling 1 prints 1.500 kg.
-                        if (Weight >= 1000 && ShowDecimals) // above 1000g, convert to 3 decimal places kg
+                        // The check uses the scaled weight; e.g. raw 150 with scaling 10 prints
+                        // 1.500 kg.
+                        if (w >= 1000 && ShowDecimals) // above 1000g, convert to 3 decimal places kg
                         {
                             return $"{s * (w / 1000d):0.000}{unitKg}";
                         }

@@ -7,7 +7,6 @@ public partial class MainWindow : Window
 {
     public MainWindow() : this(new MainViewModel())
     {
-        InitializeComponent();
     }
 
     public MainWindow(MainViewModel vm)
