@@ -18,7 +18,7 @@ namespace DYMOScale
         /// </summary>
         public object Convert(object? value, Type targetType, object? parameter, CultureInfo culture)
         {
-            return value is bool ? !(bool)value : value;
+            return value is bool b ? !b : value;
         }
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace DYMOScale
         /// </summary>
         public object ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
         {
-            return value is bool ? !(bool)value : value;
+            return value is bool b ? !b : value;
         }
         #endregion
     }

@@ -97,7 +97,7 @@ namespace DYMOScale
                 // 125 reads as 12.5.
                 _scaling = Math.Pow(10, s.Scaling);
                 _weight = s.Weight;
-                _showDecimals = showDecimals is not null ? (bool)showDecimals : true;
+                _showDecimals = showDecimals ?? true;
             }
             else
             {

@@ -13,18 +13,18 @@ namespace DYMOScale.Views
     {
         public object? Convert(object? value, Type targetType, object? parameter, System.Globalization.CultureInfo culture)
         {
-            if (value is bool)
+            if (value is bool b)
             {
-                return !(bool)value;
+                return !b;
             }
             // Null or non-bool input is returned as is.
             return value;
         }
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            if (value is bool)
+            if (value is bool b)
             {
-                return !(bool)value;
+                return !b;
             }
             return value;
         }
