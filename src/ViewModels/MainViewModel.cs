@@ -134,12 +134,12 @@ public partial class MainViewModel : ViewModelBase
         });
     }
 
-    private void OnPollFinished(PollResult pollResul)
+    private void OnPollFinished(PollResult pollResult)
     {
         Dispatcher.UIThread.Post(() =>
         {
             // Only a faulted poll triggers a fresh lookup; other outcomes keep the current device.
-            if (pollResul == PollResult.Faulted) GetDevice(true);
+            if (pollResult == PollResult.Faulted) GetDevice(true);
         });
     }
 
